@@ -935,6 +935,22 @@ namespace WinFormsHelper
         public CopyRowEventAgrs() { }
     }
 
+    public delegate void CopyRowDelegate(CopyRowEventAgrs e);
+    public delegate void SpecialFieldCopyDelegate(SpecialFieldCopyArgs e);
+
+    /// <summary>
+    /// A cell paste handed to the CopyList subscriber instead of being assigned directly.
+    /// </summary>
+    public class SpecialFieldCopyArgs : EventArgs
+    {
+        public string ObjectName { get; set; }
+        public string PropertyName { get; set; }
+        public int ColumnIndex { get; set; }
+        public int ColumnIndexNew { get; set; }
+        public int RowIndex { get; set; }
+        public int RowIndexNew { get; set; }
+    }
+
     [Serializable]
     public class CellCords
     {
