@@ -223,9 +223,10 @@ namespace AdvancedDataGridView
                     RedrawToInnerBitmap();
                 }
 
-                // The base image cell paints the formatted value, which is the snapshot bitmap.
+                // The base image cell paints the snapshot bitmap, which the redraw above may have
+                // replaced since the formatted value was read.
                 base.Paint(g, clipBounds, cellBounds, rowIndex, elementState, value,
-                    formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
+                    _bitmap, errorText, cellStyle, advancedBorderStyle, paintParts);
             }
             else
             {

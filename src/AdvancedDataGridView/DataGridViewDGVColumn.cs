@@ -190,7 +190,7 @@ namespace AdvancedDataGridView
         {
             if (!this.Initialized)
             {
-                for (int i = 0; i < this.bindSourceList.Length - 1; i++)
+                for (int i = 0; i < this.bindSourceList.Length; i++)
                 {
                     this.dataGridViewList[i].DataSource = this.bindSourceList[i];
                 }
@@ -420,7 +420,7 @@ namespace AdvancedDataGridView
                         DataGridViewDGVCell _cell = _r.Cells[this.Index] as DataGridViewDGVCell;
                         DataGridView _iDgv = _cell.InnerDataGridView;
 
-                        if (_iDgv.SelectedCells.Count > 0)
+                        if (_iDgv != null && _iDgv.SelectedCells.Count > 0)
                         {
                             _iDgv.ClearSelection();
                             continue;

@@ -518,7 +518,7 @@ namespace Galnevio.WinFormsHelper.Classes
             destinationGrid.AllowUserToResizeRows = false;
 
             destinationGrid.EnableHeadersVisualStyles = sourceGrid.EnableHeadersVisualStyles;
-            destinationGrid.DefaultCellStyle = sourceGrid.DefaultCellStyle;
+            destinationGrid.DefaultCellStyle = sourceGrid.DefaultCellStyle.Clone();
             destinationGrid.RowsDefaultCellStyle = sourceGrid.RowsDefaultCellStyle.Clone();
             destinationGrid.ColumnHeadersDefaultCellStyle = sourceGrid.ColumnHeadersDefaultCellStyle;
             destinationGrid.RowTemplate = sourceGrid.RowTemplate;

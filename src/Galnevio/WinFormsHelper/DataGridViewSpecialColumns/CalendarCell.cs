@@ -18,7 +18,10 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Mono's text-box cell puts its own TextBox in place of the editing control here, so
+            // only the .NET base runs.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             CalendarEditingControl ctl = this.DataGridView.EditingControl as CalendarEditingControl;
             ctl.KeyUp += new KeyEventHandler(ctl_KeyUp);
             if (this.GetValue(rowIndex) != null)

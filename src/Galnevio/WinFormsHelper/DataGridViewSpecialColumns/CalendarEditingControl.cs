@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
@@ -33,9 +34,10 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
             get { return base.Value.ToString("yyyy-MM-dd"); }
             set
             {
-                string text = value as string;
-                if (text != null)
-                    base.Value = DateTime.Parse(text);
+                // Only another date changes the value, so the stored time of day is kept.
+                DateTime date;
+                if (DateTime.TryParseExact(value as string, "yyyy-MM-dd", null, DateTimeStyles.None, out date) && date != base.Value.Date)
+                    base.Value = date;
             }
         }
 
