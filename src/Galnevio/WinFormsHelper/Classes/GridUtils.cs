@@ -451,6 +451,7 @@ namespace Galnevio.WinFormsHelper.Classes
                 EventHandler topChangedEventHandler = senderCtx.Tag as EventHandler;
                 selector.ValueSelected += topChangedEventHandler;
                 dgv.Controls.Add(selector);
+                dgv.TopLeftHeaderCell.Tag = selector;
             }
             selector.Value = dgv.TopLeftHeaderCell.Value.ToString();
 
