@@ -676,7 +676,8 @@ namespace Galnevio.WinFormsHelper.Classes
                 return;
             }
             DataGridViewCell rightClickedCell = dgv.Rows[hit.RowIndex].Cells[hit.ColumnIndex];
-            if (rightClickedCell.Displayed)
+            // A cell is displayed when its row and column are; Mono never sets the cell's own flag.
+            if (rightClickedCell.OwningRow.Displayed && rightClickedCell.OwningColumn.Displayed)
             {
                 // Both items keep the clicked cell, since the menu handlers receive only the menu
                 // item as sender.
