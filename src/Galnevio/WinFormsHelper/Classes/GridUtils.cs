@@ -565,7 +565,8 @@ namespace Galnevio.WinFormsHelper.Classes
         /// </summary>
         public static void makeSortedGrid(ref DataGridView dgv)
         {
-            dgv.CellMouseClick += sortCellMouseClick;
+            // Header clicks raise ColumnHeaderMouseClick everywhere; Mono raises no CellMouseClick for them.
+            dgv.ColumnHeaderMouseClick += sortCellMouseClick;
         }
 
         /// <summary>
@@ -578,7 +579,7 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 col.SortMode = DataGridViewColumnSortMode.Programmatic;
             }
-            dgv.CellMouseClick += sortCellMouseClick;
+            dgv.ColumnHeaderMouseClick += sortCellMouseClick;
             if (dgv.Controls[sortHelpContainerName] == null)
             {
                 SortHelpContainer shc = new SortHelpContainer();
