@@ -177,5 +177,93 @@ namespace Galnevio.WinFormsHelper.Tests
             dgv.ContextMenuStrip.Items[0].PerformClick();
             Assert.Equal(1, refreshed);
         }
+    
+        [Fact]
+        public void BindersFillListControlsFromDataSetsAndALObjectLists()
+        {
+            ComboBox combo = new ComboBox();
+            ListBox list = new ListBox();
+            CheckedListBox checkedList = new CheckedListBox();
+            DataGridView grid = new DataGridView();
+            grid.Columns.Add(new DataGridViewComboBoxColumn { Name = "KIND" });
+            using (Ui.Show(combo, list, checkedList, grid))
+            {
+                GridUtils.BindDataSetToCombo(Names(2, "Beta", 1, "Alpha"), ref combo);
+                Assert.Equal("Alpha", combo.Text);
+                Assert.Equal(1, combo.SelectedValue);
+
+                GridUtils.BindDataSetToListBox(Names(2, "Beta", 1, "Alpha"), ref list);
+                Assert.Equal("Alpha", list.GetItemText(list.Items[0]));
+
+                GridUtils.BindDataSetToCheckedListBox(Names(2, "Beta", 1, "Alpha"), ref checkedList);
+                Assert.Equal("Alpha", checkedList.GetItemText(checkedList.Items[0]));
+
+                GridUtils.BindDataSetToComboUsingAL(Names(5, "Five", DBNull.Value, "None"), ref combo, true);
+                GridUtils.ALObject[] items = ((ArrayList)combo.DataSource).Cast<GridUtils.ALObject>().ToArray();
+                Assert.Equal(new int?[] { 0, 5, null }, items.Select(i => i.ID));
+                Assert.Equal(new[] { "", "Five", "None" }, items.Select(i => i.NAME));
+                object before = combo.DataSource;
+                GridUtils.BindDataSetToComboUsingAL(Names(), ref combo);
+                Assert.Same(before, combo.DataSource);
+
+                GridUtils.BindComboBoxColumnUsingAL(ref grid, Names(7, "Seven"), "KIND");
+                DataGridViewComboBoxColumn column = (DataGridViewComboBoxColumn)grid.Columns["KIND"];
+                Assert.Equal("Seven", ((GridUtils.ALObject)((ArrayList)column.DataSource)[0]).NAME);
+                Assert.Equal("ID", column.ValueMember);
+                GridUtils.BindComboBoxColumn(ref grid, Names(8, "Eight"), "KIND");
+                Assert.IsType<DataTable>(column.DataSource);
+                Assert.Equal("NAME", column.DisplayMember);
+
+                GridUtils.BindDataSetToComboAuto(Names(2, "Beta", 1, "Alpha"), ref combo);
+                Assert.Equal(AutoCompleteSource.CustomSource, combo.AutoCompleteSource);
+                Assert.Equal(new[] { "Alpha", "Beta" }, combo.AutoCompleteCustomSource.Cast<string>());
+            }
+        }
+
+        [Fact]
+        public void SelectedRowsAreReadAndRestoredById()
+        {
+            DataGridView grid = new DataGridView { SelectionMode = DataGridViewSelectionMode.FullRowSelect, AllowUserToAddRows = false };
+            grid.DataSource = Names(1, "a", 2, "b", 2, "b again", 3, "c").Tables[0];
+            DataGridView objects = new DataGridView { SelectionMode = DataGridViewSelectionMode.FullRowSelect, AllowUserToAddRows = false, Left = 300 };
+            objects.DataSource = new List<Item> { new Item { ID = 4 }, new Item { ID = 5 } };
+            using (Ui.Show(grid, objects))
+            {
+                GridUtils.deselectRows(ref grid);
+                grid.Rows[1].Selected = true;
+                grid.Rows[2].Selected = true;
+                Assert.Equal(new[] { "2" }, GridUtils.GetSelectedRows(ref grid, "ID"));
+
+                GridUtils.TrySelectRows(ref grid, "ID", new List<string> { "1", "3" });
+                Assert.Equal(new[] { 0, 3 }, grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(i => i));
+                GridUtils.TrySelectRow(ref grid, "ID", "2");
+                Assert.Equal(1, grid.SelectedRows.Cast<DataGridViewRow>().Single().Index);
+                GridUtils.deselectRows(ref grid);
+                Assert.Empty(grid.SelectedRows);
+
+                GridUtils.deselectRows(ref objects);
+                objects.Rows[1].Selected = true;
+                Assert.Equal(new[] { "5" }, GridUtils.GetSelectedRows(ref objects, "ID"));
+                GridUtils.TrySelectRows(ref objects, "ID", new List<string> { "4" });
+                Assert.True(objects.Rows[0].Selected);
+            }
+
+            ListBox ids = new ListBox { DataSource = Names(1, "a", 2, "b").Tables[0] };
+            Assert.True(GridUtils.ExistValue(2, ids, "ID"));
+            Assert.False(GridUtils.ExistValue(3, ids, "ID"));
+
+            DataSet filtered = GridUtils.FilterDataSet(Names(1, "a", 2, "b"), "ID > 1");
+            Assert.Equal("b", Assert.Single(filtered.Tables[0].Rows.Cast<DataRow>())["NAME"]);
+
+            DataGridView headers = new DataGridView();
+            headers.Columns.Add("A", "A");
+            headers.Columns.Add("B", "B");
+            headers.Columns.Add("C", "C");
+            headers.Columns.Add("D", "D");
+            headers.Columns["C"].Visible = false;
+            GridUtils.FormatujNaglowekGrida(ref headers, 0);
+            Assert.Equal(new[] { "A", "B" + Environment.NewLine + " ( 1 ) ", "C", "D" + Environment.NewLine + " ( 2 ) " },
+                headers.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
+        }
     }
 }
