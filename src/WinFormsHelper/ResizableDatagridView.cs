@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
@@ -810,8 +811,9 @@ namespace WinFormsHelper
             int stopY = -1;
             //obszar który zabraknie tylko na poczatku czyli od pierwszego wiersza z prawej
 
+            // SelectedRows lists the last selected row first, so the top row is the lowest index.
             if (SelectedRows.Count > 0)
-                stopY = SelectedRows[0].Index;
+                stopY = SelectedRows.Cast<DataGridViewRow>().Min(row => row.Index);
             else
                 stopY = this.CurrentCell.RowIndex;
             // Example: 10 rows with the paste starting at row 7 leaves room for 3 rows, so a 5-row

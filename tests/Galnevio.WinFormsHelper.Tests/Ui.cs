@@ -76,9 +76,14 @@ namespace Galnevio.WinFormsHelper.Tests
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
-                    texts.Add(string.Join("|", box.Controls.Cast<Control>().Select(c => c.Text)) + "|" + box.Text);
-                    Button b = box.Controls.OfType<Button>().First(c => c.Text.Replace("&", "") == button);
-                    b.PerformClick();
+                    // Mono's message box draws its text, kept in a private field.
+                    FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    texts.Add((text != null ? text.GetValue(box) : box.Text) + "|" + string.Join("|", box.Controls.OfType<Button>().Select(c => c.Text)));
+                    Button b = box.Controls.OfType<Button>().FirstOrDefault(c => c.Text.Replace("&", "") == button);
+                    if (b != null)
+                        b.PerformClick();
+                    else
+                        box.Close();
                 }
             };
             timer.Start();
