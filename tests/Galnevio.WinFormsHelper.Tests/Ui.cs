@@ -78,7 +78,7 @@ namespace Galnevio.WinFormsHelper.Tests
                 {
                     // Mono's message box draws its text, kept in a private field.
                     FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    texts.Add((text != null ? text.GetValue(box) : box.Text) + "|" + string.Join("|", box.Controls.OfType<Button>().Select(c => c.Text)));
+                    texts.Add((text != null ? text.GetValue(box) : "") + "|" + box.Text + "|" + string.Join("|", box.Controls.OfType<Button>().Select(c => c.Text)));
                     Button b = box.Controls.OfType<Button>().FirstOrDefault(c => c.Text.Replace("&", "") == button);
                     if (b != null)
                         b.PerformClick();
