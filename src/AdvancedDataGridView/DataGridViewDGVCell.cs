@@ -286,7 +286,7 @@ namespace AdvancedDataGridView
         protected override void OnMouseDown(DataGridViewCellMouseEventArgs e)
         {
             Point pt = Control.MousePosition;
-            this.DataGridView.CurrentCell = getCellAtPoint(this.DataGridView, pt);
+            this.DataGridView.CurrentCell = getCellAtPoint(this.DataGridView, this.DataGridView.PointToClient(pt));
             // The child grid is placed before the click is mapped into its client coordinates.
             // Otherwise pt2 would use the old location.
             showDGV();
