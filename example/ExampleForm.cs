@@ -59,6 +59,8 @@ namespace Galnevio.WinFormsHelper.Example
             ShowSql();
 
             datePicker.KeyUp += FormsMessages.ShowDateForm_KeyUp;
+            // Under Mono a click does not take the keys from a grid's editing box, so the picker starts focused.
+            this.Shown += delegate { datePicker.Focus(); };
             blocker.AddHandler(amountBox);
         }
 
