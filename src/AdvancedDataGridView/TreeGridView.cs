@@ -33,14 +33,6 @@ namespace AdvancedDataGridView
         public int Level = 1;
 
         public bool IsExpanded = true;
-
-        public override object Clone()
-        {
-            TreeGridNode node = (TreeGridNode)base.Clone();
-            node.Level = this.Level;
-            node.IsExpanded = this.IsExpanded;
-            return node;
-        }
     }
 
     /// <summary>
@@ -50,11 +42,7 @@ namespace AdvancedDataGridView
     {
         public int Level
         {
-            get
-            {
-                TreeGridNode node = this.OwningRow as TreeGridNode;
-                return node != null ? node.Level : 0;
-            }
+            get { return ((TreeGridNode)this.OwningRow).Level; }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 
 namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
@@ -10,19 +9,6 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
     {
         public CalendarColumn() : base(new CalendarCell())
         {
-        }
-
-        public override DataGridViewCell CellTemplate
-        {
-            get { return base.CellTemplate; }
-            set
-            {
-                if (value != null && !value.GetType().IsAssignableFrom(typeof(CalendarCell)))
-                {
-                    throw new InvalidCastException("Must be a CalendarCell");
-                }
-                base.CellTemplate = value;
-            }
         }
     }
 }
