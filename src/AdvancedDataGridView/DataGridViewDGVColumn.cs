@@ -362,7 +362,7 @@ namespace AdvancedDataGridView
         }
         /// <summary>
         /// Converts a row index that counts level-2 grids as their own slots into an index in the
-        /// parent's Rows. Both a collapsed level-1 row and a level-2 row use two slots. The value
+        /// parent's Rows. A collapsed level-1 row uses two slots; every other row uses one. The value
         /// -1 means the index landed on the hidden slot of a collapsed row or matched nothing.
         /// </summary>
         private int getVisibleRowIndexByAllRowsIndex(int allRowsIndex)    
@@ -389,11 +389,6 @@ namespace AdvancedDataGridView
                         }
                         continue;
                     }
-                }
-                else if (_n.Level == 2)
-                {
-                    _allRowsIdx++;
-                    _idx++;
                 }
 
                 if (_allRowsIdx == allRowsIndex) break;

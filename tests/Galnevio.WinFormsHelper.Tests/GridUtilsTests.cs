@@ -78,11 +78,11 @@ namespace Galnevio.WinFormsHelper.Tests
                 filter.Rows[0].Cells[4].Value = CheckState.Checked;
                 Assert.True(changes >= 5);
                 Assert.Equal("1=1 AND NAME LIKE 'O''Br%' AND DATE >= '2020-01-01' AND DATE < DATEADD(dd,1,'2020-01-31') "
-                    + "AND DATEPART(HH, TIME) = 12 AND DATEPART(n, TIME) = 30 AND QTY = 5 AND PAID = 1", GridUtils.BuildFilter(ref filter));
+                    + "AND DATEPART(HH, TIME) = 12 AND DATEPART(n, TIME) = 30 AND QTY = 5 AND PAID = 1 ", GridUtils.BuildFilter(ref filter));
                 Assert.Contains("AND ISNULL(QTY,5) = 5 ", GridUtils.BuildFilter(ref filter, true));
 
                 filter.Rows[0].Cells[4].Value = CheckState.Unchecked;
-                Assert.EndsWith("AND ISNULL(PAID,0) = 0", GridUtils.BuildFilter(ref filter));
+                Assert.EndsWith("AND ISNULL(PAID,0) = 0 ", GridUtils.BuildFilter(ref filter));
                 Type(filter, 1, "2020-01-01");
                 Assert.DoesNotContain("DATE >=", GridUtils.BuildFilter(ref filter));
             }
@@ -94,10 +94,11 @@ namespace Galnevio.WinFormsHelper.Tests
             DataGridView dgv = new DataGridView { AllowUserToAddRows = false };
             dgv.Columns.Add(new CalendarColumn { DataPropertyName = "DATE" });
             dgv.Columns.Add(new DataGridViewCheckBoxColumn { DataPropertyName = "PAID" });
-            dgv.Rows.Add(new DateTime(2021, 2, 3, 10, 0, 0), true);
-            Assert.Equal("1=1 AND YEAR(DATE) = 2021 AND MONTH(DATE) = 2 AND DAY(DATE) = 3 AND PAID = 1", GridUtils.BuildFilter(ref dgv));
+            dgv.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "NOTE" });
+            dgv.Rows.Add(new DateTime(2021, 2, 3, 10, 0, 0), true, "urgent");
+            Assert.Equal("1=1 AND YEAR(DATE) = 2021 AND MONTH(DATE) = 2 AND DAY(DATE) = 3 AND PAID = 1 AND NOTE LIKE 'urgent%' ", GridUtils.BuildFilter(ref dgv));
             dgv.Rows[0].Cells[1].Value = false;
-            Assert.EndsWith("AND ISNULL(PAID,0) = 0", GridUtils.BuildFilter(ref dgv));
+            Assert.Contains("AND ISNULL(PAID,0) = 0 AND NOTE", GridUtils.BuildFilter(ref dgv));
         }
     
         [Fact]

@@ -17,6 +17,7 @@ namespace Galnevio.WinFormsHelper.Tests
             DataTable table = new DataTable();
             table.Columns.Add("DATE", typeof(DateTime));
             table.Rows.Add(new DateTime(2020, 3, 4, 15, 30, 20));
+            table.Rows.Add(DBNull.Value);
             DataGridView dgv = new DataGridView { AutoGenerateColumns = false, Dock = DockStyle.Fill };
             dgv.Columns.Add(new CalendarColumn { DataPropertyName = "DATE", Name = "DATE" });
             dgv.DataSource = table;
@@ -30,6 +31,15 @@ namespace Galnevio.WinFormsHelper.Tests
                 ctl.Value = new DateTime(2021, 7, 9);
                 Assert.True(dgv.EndEdit());
                 Assert.Equal(new DateTime(2021, 7, 9, 15, 30, 20), table.Rows[0]["DATE"]);
+
+                // An empty bound date holds DBNull: the picker opens on today and keeps the picked date.
+                dgv.CurrentCell = dgv.Rows[1].Cells[0];
+                Assert.True(dgv.BeginEdit(true));
+                ctl = Assert.IsType<CalendarEditingControl>(dgv.EditingControl);
+                Assert.Equal(DateTime.Today, ctl.Value);
+                ctl.Value = new DateTime(2022, 1, 2);
+                Assert.True(dgv.EndEdit());
+                Assert.Equal(new DateTime(2022, 1, 2), table.Rows[1]["DATE"]);
             }
         }
 

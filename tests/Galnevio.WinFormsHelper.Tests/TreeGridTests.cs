@@ -11,7 +11,7 @@ using Xunit;
 namespace Galnevio.WinFormsHelper.Tests
 {
     /// <summary>
-    /// Two head rows and their line rows, built as a program builds them.
+    /// Three head rows and their line rows, built as a program builds them.
     /// </summary>
     public class TreeGridTests
     {
@@ -40,7 +40,7 @@ namespace Galnevio.WinFormsHelper.Tests
 
         public TreeGridTests()
         {
-            object[] data = { Table("NUMBER", "FV/1"), Table("ITEM", "Paper", "Ink"), Table("NUMBER", "FV/2"), Table("ITEM", "Pens") };
+            object[] data = { Table("NUMBER", "FV/1"), Table("ITEM", "Paper", "Ink"), Table("NUMBER", "FV/2"), Table("ITEM", "Pens"), Table("NUMBER", "FV/3"), Table("ITEM", "Clips") };
             headEvents["Click"] = new EventHandler((s, e) => headClicks.Add(s));
             headEvents["MouseDown"] = new MouseEventHandler((s, e) => headClicks.Add(s));
             lineEvents["Click"] = new EventHandler((s, e) => lineClicks.Add(s));
@@ -56,7 +56,7 @@ namespace Galnevio.WinFormsHelper.Tests
             {
                 int level = i % 2 + 1;
                 ((TreeGridNode)tree.Rows[i]).Level = level;
-                tree.Rows[i].Height = 80;
+                tree.Rows[i].Height = 55;
                 column.dataGridViewList[i] = column.NewDGV(level, i, column.HeadTemplateGridView, column.LineTemplateGridView, headEvents, lineEvents);
                 column.bindSourceList[i] = new BindingSource();
             }
@@ -95,7 +95,7 @@ namespace Galnevio.WinFormsHelper.Tests
         }
 
         [Fact]
-        public void ColumnWidthFollowsTheFirstHeadGrid()
+        public void ColumnWidthFollowsTheFirstHeadAndLineGrids()
         {
             using (Ui.Show(tree))
             {
@@ -104,6 +104,11 @@ namespace Galnevio.WinFormsHelper.Tests
                 Assert.Equal(150, column.HeadTemplateGridView.Columns["OTHER"].Width);
                 Assert.Equal(60, Child(1).Columns[1].Width);
                 Assert.Equal(210, column.Width);
+
+                Child(1).Columns[1].Width = 90;
+                Assert.Equal(90, Child(5).Columns[1].Width);
+                Assert.Equal(90, column.LineTemplateGridView.Columns["OTHER"].Width);
+                Assert.Equal(150, column.HeadTemplateGridView.Columns["OTHER"].Width);
             }
         }
 
@@ -113,21 +118,21 @@ namespace Galnevio.WinFormsHelper.Tests
             using (Ui.Show(tree))
             {
                 tree.Refresh();
-                Bitmap snapshot = Assert.IsType<Bitmap>(Cell(2).FormattedValue);
-                Assert.False(Child(2).Visible);
-                Assert.Equal(Child(2).Size, snapshot.Size);
+                Bitmap snapshot = Assert.IsType<Bitmap>(Cell(4).FormattedValue);
+                Assert.False(Child(4).Visible);
+                Assert.Equal(Child(4).Size, snapshot.Size);
                 Assert.Equal(120, snapshot.Width);
-                Assert.Equal(Child(2).Rows.Cast<DataGridViewRow>().Sum(r => r.Height), snapshot.Height);
+                Assert.Equal(Child(4).Rows.Cast<DataGridViewRow>().Sum(r => r.Height), snapshot.Height);
                 Color before = snapshot.GetPixel(5, 5);
 
-                Cell(2).showDGV();
-                Assert.True(Child(2).Visible);
-                Child(2).Rows[0].Cells[0].Style.BackColor = Color.Red;
-                Child(2).CurrentCell = Child(2).Rows[0].Cells[1];
-                Child(2).BeginEdit(true);
-                Child(2).EndEdit();
-                Assert.False(Child(2).Visible);
-                Assert.NotEqual(before, ((Bitmap)Cell(2).FormattedValue).GetPixel(5, 5));
+                Cell(4).showDGV();
+                Assert.True(Child(4).Visible);
+                Child(4).Rows[0].Cells[0].Style.BackColor = Color.Red;
+                Child(4).CurrentCell = Child(4).Rows[0].Cells[1];
+                Child(4).BeginEdit(true);
+                Child(4).EndEdit();
+                Assert.False(Child(4).Visible);
+                Assert.NotEqual(before, ((Bitmap)Cell(4).FormattedValue).GetPixel(5, 5));
             }
         }
 

@@ -900,17 +900,17 @@ namespace Galnevio.WinFormsHelper.Classes
                         if (zelli.Value.GetType() == typeof(System.Boolean))
                         {
                             if ((bool)zelli.Value == true)
-                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = 1";
+                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = 1 ";
                             if ((bool)zelli.Value == false)
-                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + ",0) = 0";
+                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + ",0) = 0 ";
 
                         }
                         if (zelli.Value.GetType() == typeof(CheckState))
                         {
                             if ((CheckState)zelli.Value == CheckState.Checked)
-                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = 1";
+                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = 1 ";
                             if ((CheckState)zelli.Value == CheckState.Unchecked)
-                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + ",0) = 0";
+                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + ",0) = 0 ";
 
                         }
 

@@ -24,7 +24,7 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
                 base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             CalendarEditingControl ctl = this.DataGridView.EditingControl as CalendarEditingControl;
             ctl.KeyUp += new KeyEventHandler(ctl_KeyUp);
-            if (this.GetValue(rowIndex) != null)
+            if (this.GetValue(rowIndex) != null && !Convert.IsDBNull(this.GetValue(rowIndex)))
             {
 
                 // This initial value is overwritten by TryParseExact.
@@ -77,8 +77,8 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
         protected override bool SetValue(int rowIndex, object value)
         {
             // When both the old and new values exist, Utils.ConcatDateTime combines the new date
-            // with the old value before storing; a null on either side is stored as given.
-            if (this.Value != null && value != null)
+            // with the old value before storing; a null on either side (or an empty DBNull old value) is stored as given.
+            if (this.Value != null && !Convert.IsDBNull(this.Value) && value != null)
             {
                 /**********KONWERSJE DATY*********/
 
