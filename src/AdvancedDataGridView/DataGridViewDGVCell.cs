@@ -119,11 +119,11 @@ namespace AdvancedDataGridView
         {
             if (_dgv != null)
             {
+                // The grid is grown to its full size so that DrawToBitmap captures every row and
+                // column, not only the part that fits the cell, even when the bitmap still fits.
+                _dgv.Size = GetDGVMaxSize();
                 if (!BitmapAndDGVSizesEqual())
                 {
-                    // The grid is grown to its full size so that DrawToBitmap captures every row
-                    // and column, not only the part that fits the cell.
-                    _dgv.Size = GetDGVMaxSize();
                     if (_bitmap != null)
                     {
                         _bitmap.Dispose();
@@ -291,6 +291,9 @@ namespace AdvancedDataGridView
             // Otherwise pt2 would use the old location.
             showDGV();
             base.OnMouseDown(e);
+            // A cell whose nested grid was never set up has nothing to pass the click to.
+            if (this._dgv == null)
+                return;
 
             Point pt2 = this._dgv.PointToClient(pt);
             DataGridViewCell cell = getCellAtPoint(this._dgv, pt2);

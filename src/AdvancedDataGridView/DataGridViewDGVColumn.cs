@@ -121,10 +121,10 @@ namespace AdvancedDataGridView
             {
                 // Ensure that the cell used for the template is a DataGridViewDGVCell.
                 if ((value != null) &&
-                    !value.GetType().IsAssignableFrom(typeof(DataGridViewDGVCell)))
+                    !typeof(DataGridViewDGVCell).IsAssignableFrom(value.GetType()))
                 {
-                    // Rejects any cell template that fails the DataGridViewDGVCell type check,
-                    // because the handlers cast every cell of this column to DataGridViewDGVCell.
+                    // Rejects any cell template that is not a DataGridViewDGVCell or derived from
+                    // it, because the handlers cast every cell of this column to DataGridViewDGVCell.
                     throw new InvalidCastException("Must be a DataGridViewDGVCell");
                 }
                 base.CellTemplate = value;
@@ -215,11 +215,6 @@ namespace AdvancedDataGridView
 
             _dgv.RowHeadersVisible = false;
 
-            foreach (DataGridViewColumn _c in _dgv.Columns)
-            {
-                 _c.SortMode = DataGridViewColumnSortMode.NotSortable;                
-            }
-
             _dgv.SelectionMode = DataGridViewSelectionMode.CellSelect;
 
             #region Creating a columns of inner DGV for Level 1
@@ -303,6 +298,11 @@ namespace AdvancedDataGridView
                     }
                 }
 
+            }
+
+            foreach (DataGridViewColumn _c in _dgv.Columns)
+            {
+                 _c.SortMode = DataGridViewColumnSortMode.NotSortable;                
             }
 
             // Only the first grid of each level shows column headers and lets the user resize or
@@ -439,6 +439,7 @@ namespace AdvancedDataGridView
                 {
                     DataGridViewDGVCell _cell = _r.Cells[this.Index] as DataGridViewDGVCell;
                     DataGridView _iDgv = _cell.InnerDataGridView;
+                    if (_iDgv == null) continue;
 
                     (_iDgv.Columns[e.Column.Index]).DisplayIndex = e.Column.DisplayIndex;
 
@@ -488,6 +489,7 @@ namespace AdvancedDataGridView
                     {
                         DataGridViewDGVCell _cell = _r.Cells[this.Index] as DataGridViewDGVCell;
                         DataGridView _iDgv = _cell.InnerDataGridView;
+                        if (_iDgv == null) continue;
 
                         (_iDgv.Columns[e.Column.Index]).Width = e.Column.Width;
 

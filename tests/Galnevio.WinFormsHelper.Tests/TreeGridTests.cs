@@ -58,6 +58,8 @@ namespace Galnevio.WinFormsHelper.Tests
                 ((TreeGridNode)tree.Rows[i]).Level = level;
                 tree.Rows[i].Height = 55;
                 column.dataGridViewList[i] = column.NewDGV(level, i, column.HeadTemplateGridView, column.LineTemplateGridView, headEvents, lineEvents);
+                // Mono's grid throws when a grid showing its new row loses its data source, as InitDGV does.
+                column.dataGridViewList[i].AllowUserToAddRows = false;
                 column.bindSourceList[i] = new BindingSource();
             }
             column.BindDGVandBindingSources();
@@ -133,6 +135,13 @@ namespace Galnevio.WinFormsHelper.Tests
                 Child(4).EndEdit();
                 Assert.False(Child(4).Visible);
                 Assert.NotEqual(before, ((Bitmap)Cell(4).FormattedValue).GetPixel(5, 5));
+
+                // A grid shown shrunk to its cell is grown again when new data of the same size comes.
+                Cell(1).showDGV();
+                Assert.Equal(tree.Rows[1].Height, Child(1).Height);
+                Cell(1).InitDGV(1, Table("ITEM", "Glue", "Tape"));
+                Assert.Equal(((Bitmap)Cell(1).FormattedValue).Size, Child(1).Size);
+                Assert.Equal(67, Child(1).Height);
             }
         }
 
@@ -150,6 +159,16 @@ namespace Galnevio.WinFormsHelper.Tests
                 Assert.Equal(new object[] { Child(2) }, headClicks);
                 Assert.Same(Cell(2), tree.CurrentCell);
                 Assert.True(Child(2).Visible);
+
+                // A row whose cell has no nested grid takes the click without one.
+                tree.Height = 400;
+                tree.Rows.Add();
+                bounds = tree.GetCellDisplayRectangle(column.Index, 6, false);
+                inCell = new Point(bounds.X + 10, bounds.Y + 10);
+                Cursor.Position = tree.PointToScreen(inCell);
+                Ui.Call(tree, typeof(DataGridView), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, inCell.X, inCell.Y, 0));
+                Assert.Same(Cell(6), tree.CurrentCell);
+                Assert.Single(headClicks);
             }
         }
     }
