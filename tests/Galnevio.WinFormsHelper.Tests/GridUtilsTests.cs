@@ -18,6 +18,7 @@ namespace Galnevio.WinFormsHelper.Tests
             public int? ID { get; set; }
             public string NAME { get; set; }
             public DateTime? DATE { get; set; }
+            public decimal PRICE { get; set; }
         }
 
         private static DataSet Names(params object[] idAndName)
@@ -154,9 +155,14 @@ namespace Galnevio.WinFormsHelper.Tests
             Assert.False(ascending);
             Assert.True(byDay.Compare(list.Cast<Item>().First(i => i.ID == 9), list.Cast<Item>().First(i => i.ID == 100)) < 0);
             Assert.Equal(0, byDay.Compare(new Item { DATE = new DateTime(2020, 1, 1, 8, 0, 0) }, new Item { DATE = new DateTime(2020, 1, 1, 9, 0, 0) }));
-            Assert.Equal(0, byDay.Compare(new Item(), new Item { DATE = DateTime.Now }));
+            Assert.True(byDay.Compare(new Item(), new Item { DATE = DateTime.Now }) < 0);
+            Assert.True(byDay.Compare(new Item { DATE = DateTime.Now }, new Item()) > 0);
+            Assert.Equal(0, byDay.Compare(new Item(), new Item()));
             IComparer byNameDescending = new GridUtils.IfLineSort("NAME", "", ref ascending);
             Assert.True(byNameDescending.Compare(new Item { NAME = "a" }, new Item { NAME = "b" }) > 0);
+            Assert.True(byNameDescending.Compare(new Item(), new Item { NAME = "b" }) > 0);
+            IComparer byPrice = new GridUtils.IfLineSort("PRICE", "", ref ascending);
+            Assert.True(byPrice.Compare(new Item { PRICE = 9m }, new Item { PRICE = 10m }) < 0);
 
             ArrayList plain = new ArrayList { new Item { ID = 2 }, new Item { ID = 1 } };
             DataGridView unbound = new DataGridView { AutoGenerateColumns = false, DataSource = plain };
@@ -203,6 +209,12 @@ namespace Galnevio.WinFormsHelper.Tests
                 GridUtils.ALObject[] items = ((ArrayList)combo.DataSource).Cast<GridUtils.ALObject>().ToArray();
                 Assert.Equal(new int?[] { 0, 5, null }, items.Select(i => i.ID));
                 Assert.Equal(new[] { "", "Five", "None" }, items.Select(i => i.NAME));
+                Assert.Equal("", combo.GetItemText(combo.Items[0]));
+                DataSet codes = Names(3, "Three");
+                codes.Tables[0].Columns.Add("CODE");
+                codes.Tables[0].Rows[0]["CODE"] = "C3";
+                GridUtils.BindDataSetToComboUsingAL(codes, ref combo, "CODE", false);
+                Assert.Equal("C3", combo.GetItemText(combo.Items[0]));
                 object before = combo.DataSource;
                 GridUtils.BindDataSetToComboUsingAL(Names(), ref combo);
                 Assert.Same(before, combo.DataSource);
@@ -252,9 +264,15 @@ namespace Galnevio.WinFormsHelper.Tests
             ListBox ids = new ListBox { DataSource = Names(1, "a", 2, "b").Tables[0] };
             Assert.True(GridUtils.ExistValue(2, ids, "ID"));
             Assert.False(GridUtils.ExistValue(3, ids, "ID"));
+            GridUtils.BindDataSetToListBox(Names(1, "a", 2, "b"), ref ids);
+            Assert.True(GridUtils.ExistValue(2, ids, "ID"));
 
-            DataSet filtered = GridUtils.FilterDataSet(Names(1, "a", 2, "b"), "ID > 1");
-            Assert.Equal("b", Assert.Single(filtered.Tables[0].Rows.Cast<DataRow>())["NAME"]);
+            DataSet names = Names(1, "a", 2, "b", 3, "c");
+            ComboBox bound = new ComboBox();
+            GridUtils.BindDataSetToCombo(names, ref bound);
+            DataSet filtered = GridUtils.FilterDataSet(names, "ID > 1");
+            Assert.Equal(new[] { "b", "c" }, filtered.Tables[0].Rows.Cast<DataRow>().Select(r => r["NAME"]));
+            Assert.Equal(3, names.Tables[0].DefaultView.Count);
 
             DataGridView headers = new DataGridView();
             headers.Columns.Add("A", "A");

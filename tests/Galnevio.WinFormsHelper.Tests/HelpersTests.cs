@@ -19,6 +19,7 @@ namespace Galnevio.WinFormsHelper.Tests
 
         public class Record
         {
+            public List<string> Tags { get; set; }
             public int? ID { get; set; }
             public string Name { get; set; }
             public DateTime When;
@@ -31,6 +32,7 @@ namespace Galnevio.WinFormsHelper.Tests
             public long ID { get; set; }
             public string Name;
             public string Note { get; set; }
+            public List<Record> Children;
         }
 
         [Fact]
@@ -79,7 +81,7 @@ namespace Galnevio.WinFormsHelper.Tests
         public void InheritanceChecksAndHttpPathParts()
         {
             Assert.True(ToolClass.IsClassInheritedFrom(new Leaf(), typeof(Middle)));
-            Assert.False(ToolClass.IsClassInheritedFrom(new Leaf(), typeof(Base)));
+            Assert.True(ToolClass.IsClassInheritedFrom(new Leaf(), typeof(Base)));
             Assert.True(ToolClass.IsTypeInheritedFrom(typeof(Leaf), typeof(Leaf)));
             Assert.False(ToolClass.IsTypeInheritedFrom(typeof(Middle), typeof(Leaf)));
 
@@ -148,18 +150,22 @@ namespace Galnevio.WinFormsHelper.Tests
             Assert.Contains("DataRowToObject (properties)", Assert.Single(boxes));
             Assert.Equal("kept going", record.Name);
 
-            Other other = new Other { ID = 9, Name = "from field", Note = "from property" };
+            Other other = new Other { ID = 9, Name = "from field", Note = "from property", Children = new List<Record>() };
             ToolClass.TryCopyObjectToObject(other, record);
             Assert.Equal(9, record.ID);
             Assert.Equal("from field", record.Name);
             Assert.Equal("from property", record.Note);
+            Assert.Same(other.Children, record.Children);
+            Other copy = new Other();
+            ToolClass.TryCopyObjectToObject(record, copy);
+            Assert.Same(record.Children, copy.Children);
             ToolClass.TryCopyObjectToObject(null, record);
         }
 
         [Fact]
         public void NormalizeStringsRewritesLineEndsThroughLists()
         {
-            Record record = new Record { Name = "a\nb", Note = "c\nd", Children = new List<Record> { new Record { Name = "e\nf" } } };
+            Record record = new Record { Tags = new List<string> { "t" }, Name = "a\nb", Note = "c\nd", Children = new List<Record> { new Record { Name = "e\nf" } } };
             ToolClass.NormalizeStrings(record);
             Assert.Equal("a\r\nb", record.Name);
             Assert.Equal("c\r\nd", record.Note);

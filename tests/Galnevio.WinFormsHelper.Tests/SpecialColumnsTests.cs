@@ -41,6 +41,14 @@ namespace Galnevio.WinFormsHelper.Tests
                 Assert.True(dgv.EndEdit());
                 Assert.Equal(new DateTime(2022, 1, 2), table.Rows[1]["DATE"]);
             }
+
+            // An unbound cell may hold its date as yyyy-MM-dd text; a DateTime (what .NET's grid
+            // commits from the picker) replaces it.
+            DataGridView unbound = new DataGridView();
+            unbound.Columns.Add(new CalendarColumn());
+            unbound.Rows.Add("2020-03-04");
+            unbound.Rows[0].Cells[0].Value = new DateTime(2021, 7, 9);
+            Assert.Equal(new DateTime(2021, 7, 9), unbound.Rows[0].Cells[0].Value);
         }
 
         [Fact]

@@ -112,7 +112,8 @@ namespace Galnevio.WinFormsHelper.Classes
         /// <param name="id_field">Nazwa kolumny ID w liście</param>
         public static bool ExistValue(int id, ListBox list, string id_field)
         {
-            DataTable data = (DataTable)list.DataSource;
+            // A list bound through BindDataSetToListBox holds a DataView; its rows are the list's.
+            DataTable data = list.DataSource is DataView ? ((DataView)list.DataSource).ToTable() : (DataTable)list.DataSource;
             foreach (DataRow row in data.Rows)
             {
                 // The cast needs the field to hold a boxed int; another numeric type or DBNull
@@ -248,9 +249,9 @@ namespace Galnevio.WinFormsHelper.Classes
         public static DataSet FilterDataSet(DataSet dsInput, string filter)
         {
             DataSet dsOut = new DataSet();
-            DataView dv = dsInput.Tables[0].DefaultView;
-            // Setting RowFilter changes the input table's shared DefaultView, so other controls
-            // bound to that view see the filter too.
+            // A view of its own keeps the filter off the table's shared DefaultView, which other
+            // controls may be bound to; the DefaultView's sort order is kept.
+            DataView dv = new DataView(dsInput.Tables[0], null, dsInput.Tables[0].DefaultView.Sort, DataViewRowState.CurrentRows);
             dv.RowFilter = filter;
             dsOut.Tables.Add(dv.ToTable());
             return dsOut;
@@ -321,9 +322,8 @@ namespace Galnevio.WinFormsHelper.Classes
                 }
 
                 cbx.DataSource = al;
-                // ALObject has only ID and NAME, so sByField other than NAME fails as a display
-                // member.
-                cbx.DisplayMember = sByField;
+                // ALObject keeps the sByField text in NAME, so NAME is the display member.
+                cbx.DisplayMember = "NAME";
                 cbx.ValueMember = "ID";
             }
         }
@@ -778,7 +778,7 @@ namespace Galnevio.WinFormsHelper.Classes
         {
             try
             {
-                int maxDispIndex = 0;
+                int maxDispIndex = -1;
                 string maxDispName = "";
                 int totalWidith = 0;
 
@@ -786,8 +786,7 @@ namespace Galnevio.WinFormsHelper.Classes
                 {
                     try
                     {
-                        // Starting from 0 with a strict greater-than means a single-column grid
-                        // leaves maxDispName empty, since its only column has DisplayIndex 0.
+                        // Starting from -1, the first column is taken even when its DisplayIndex is 0.
                         if (column.DisplayIndex > maxDispIndex)
                         {
                             maxDispIndex = column.DisplayIndex;
@@ -1052,10 +1051,9 @@ namespace Galnevio.WinFormsHelper.Classes
                 object valx = pix.GetValue(x, null);
                 object valy = piy.GetValue(y, null);
 
-                // A null on either side compares as equal, so rows with missing values stay
-                // wherever the sort algorithm leaves them rather than grouping at one end.
+                // A null sorts before any value (after it when descending), and two nulls are equal.
                 if (valx == null || valy == null)
-                    return 0;
+                    return (_ascending ? 1 : -1) * ((valx != null ? 1 : 0) - (valy != null ? 1 : 0));
 
                 // The numeric check uses the property type of x only; y is assumed to hold the
                 // same property type, as it does when the list holds one item type.
@@ -1097,12 +1095,12 @@ namespace Galnevio.WinFormsHelper.Classes
                     type == typeof(short) || type == typeof(ushort) ||
                     type == typeof(int) || type == typeof(uint) ||
                     type == typeof(long) || type == typeof(ulong) ||
-                    type == typeof(float) || type == typeof(double) ||
+                    type == typeof(float) || type == typeof(double) || type == typeof(decimal) ||
                     type == typeof(byte?) || type == typeof(sbyte?) ||
                     type == typeof(short?) || type == typeof(ushort?) ||
                     type == typeof(int?) || type == typeof(uint?) ||
                     type == typeof(long?) || type == typeof(ulong?) ||
-                    type == typeof(float?) || type == typeof(double?)) return true;
+                    type == typeof(float?) || type == typeof(double?) || type == typeof(decimal?)) return true;
 
                 return false;
             }

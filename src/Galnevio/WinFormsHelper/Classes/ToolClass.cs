@@ -20,15 +20,14 @@ namespace Galnevio.WinFormsHelper.Classes
         }
 
         /// <summary>
-        /// The loop stops before the type whose base is object, so a baseType that derives directly
-        /// from object, or object itself, never matches and gives false. Interfaces are not
-        /// checked.
+        /// Walks from the item's class up to object, so any base class, object included, gives
+        /// true. Interfaces are not checked.
         /// </summary>
         public static bool IsClassInheritedFrom(object classItem, Type baseType)
         {
             bool bIs = false;
             Type classType = classItem.GetType();
-            for (; classType.BaseType != typeof(object); classType = classType.BaseType)
+            for (; classType != null; classType = classType.BaseType)
             {
                 if (classType == baseType)
                 {
@@ -41,13 +40,13 @@ namespace Galnevio.WinFormsHelper.Classes
 
         /// <summary>
         /// Same walk as IsClassInheritedFrom, starting at destType itself, so destType == baseType
-        /// is true unless baseType derives directly from object.
+        /// is true.
         /// </summary>
         public static bool IsTypeInheritedFrom(Type destType, Type baseType)
         {
             bool bIs = false;
             Type classType = destType;
-            for (; classType.BaseType != typeof(object); classType = classType.BaseType)
+            for (; classType != null; classType = classType.BaseType)
             {
                 if (classType == baseType)
                 {
@@ -193,8 +192,8 @@ namespace Galnevio.WinFormsHelper.Classes
 
         /// <summary>
         /// null and DBNull both set null. Otherwise the value is set only if the converted value's
-        /// type matches the property type, or, for generic properties, its first type argument. A
-        /// mismatch is silently skipped.
+        /// type matches the property type, or, for generic properties, either it or its first type
+        /// argument. A mismatch is silently skipped.
         /// </summary>
         private static void SimpleSetPropertyValue(object changeObject, PropertyInfo pi, object value)
         {
@@ -216,7 +215,7 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 object ob = SimpleChangeType(value, pi.PropertyType);
                 Type tt = pi.PropertyType.GetGenericArguments()[0];
-                if (tt.FullName == ob.GetType().FullName)
+                if (tt.FullName == ob.GetType().FullName || pi.PropertyType.FullName == ob.GetType().FullName)
                 {
                     pi.SetValue(changeObject, ob, null);
                     return;
@@ -254,7 +253,7 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 object ob = SimpleChangeType(value, fi.FieldType);
                 Type tt = fi.FieldType.GetGenericArguments()[0];
-                if (tt.FullName == ob.GetType().FullName)
+                if (tt.FullName == ob.GetType().FullName || fi.FieldType.FullName == ob.GetType().FullName)
                 {
                     fi.SetValue(changeObject, ob);
                     return;
@@ -437,8 +436,9 @@ namespace Galnevio.WinFormsHelper.Classes
                     {
                     }
                 }
-                // This read is outside the try, so a getter that throws here ends the whole call.
-                IList ls = pi.GetValue(obj, null) as IList;
+                // This read is outside the try, so a getter that throws here ends the whole call;
+                // an indexer, such as a string's Chars, is not read.
+                IList ls = pi.GetIndexParameters().Length == 0 ? pi.GetValue(obj, null) as IList : null;
                 if (ls != null)
                 {
                     foreach (object obi in ls)
@@ -500,7 +500,7 @@ namespace Galnevio.WinFormsHelper.Classes
                     }
                     catch { }
                 }
-                IList ls = pi.GetValue(obj, null) as IList;
+                IList ls = pi.GetIndexParameters().Length == 0 ? pi.GetValue(obj, null) as IList : null;
                 if (ls != null)
                 {
                     foreach (object obi in ls)

@@ -59,7 +59,8 @@ namespace Galnevio.WinFormsHelper.Classes
         }
 
         /// <summary>
-        /// The key is opened read-only each call and not disposed. A missing key or value gives 0.
+        /// The key is opened read-only each call and closed after the read. A missing key or value
+        /// gives 0.
         /// </summary>
         public int ReadInt(string fieldName)
         {
@@ -69,6 +70,7 @@ namespace Galnevio.WinFormsHelper.Classes
             if (key != null)
             {
                 ob = key.GetValue(fieldName);
+                key.Close();
             }
 
             if (ob != null)
@@ -87,6 +89,7 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 // The cast throws for a value stored as a non-string registry type.
                 ob = (string)key.GetValue(fieldName);
+                key.Close();
             }
 
             if (ob != null)
@@ -104,12 +107,14 @@ namespace Galnevio.WinFormsHelper.Classes
             RegistryKey key = Registry.CurrentUser.CreateSubKey(this.SubKey);
 
             key.SetValue(fieldName, value);
+            key.Close();
         }
 
         public void Write(string fieldName, string value)
         {
             RegistryKey key = Registry.CurrentUser.CreateSubKey(this.SubKey);
             key.SetValue(fieldName, value);
+            key.Close();
         }
     }
 }

@@ -84,12 +84,13 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
 
                 DateTime temp = DateTime.Now;
                 DateTime temp1 = DateTime.Now;
-                // A yyyy-MM-dd string as the old value means the new value is parsed with the same
-                // format; otherwise both are cast to DateTime.
+                // A yyyy-MM-dd string as the old value means a new string value is parsed with the
+                // same format, while a DateTime from the picker is taken as is; otherwise both are
+                // cast to DateTime.
                 if ( DateTime.TryParseExact( this.Value.ToString(), "yyyy-MM-dd", null, DateTimeStyles.None, out temp ) )
                 {
                     temp1 = DateTime.ParseExact( this.Value.ToString(), "yyyy-MM-dd", null );
-                    DateTime temp2 = (Utils.ConcatDateTime( DateTime.ParseExact( value.ToString(), "yyyy-MM-dd", null ), temp1 )).Value;
+                    DateTime temp2 = (Utils.ConcatDateTime( value is DateTime ? (DateTime)value : DateTime.ParseExact( value.ToString(), "yyyy-MM-dd", null ), temp1 )).Value;
                     return base.SetValue( rowIndex, temp2 );
                 }
                 else
