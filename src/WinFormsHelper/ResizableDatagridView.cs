@@ -295,9 +295,8 @@ namespace WinFormsHelper
                                 BindingSource bind1 = (BindingSource)DataSource;
                                 var obj = this.Rows[cl2.RowIndex].DataBoundItem;
                                 string oName = obj.ToString();
-                                // The property name comes from the source column index in the
-                                // target row, not from the target column.
-                                string propName = this.Rows[cl2.RowIndex].Cells[cl.ColumnIndex].OwningColumn.DataPropertyName.ToString();
+                                // The property name comes from the target column.
+                                string propName = this.Rows[cl2.RowIndex].Cells[cl2.ColumnIndex].OwningColumn.DataPropertyName.ToString();
                                 // Only this one object type and property is handed to the CopyList
                                 // subscriber instead of being assigned directly; there is no null
                                 // check before raising it.
@@ -439,11 +438,12 @@ namespace WinFormsHelper
                 try
                 {
                     // Cells whose background is neither the default window colour nor the copy
-                    // highlight count as blocked; one such cell drops the whole copy and leaves
-                    // ClipCells null.
+                    // highlight count as blocked; one such cell drops the whole copy, restores the
+                    // cells already highlighted and leaves ClipCells null.
                     if (cell.InheritedStyle.BackColor != SystemColors.Window && cell.InheritedStyle.BackColor != Color.LightYellow)
                     {
                         goodCells = false;
+                        ResetColor();
                         ClipCells = null;
                         break;
                     }
@@ -470,12 +470,11 @@ namespace WinFormsHelper
         {
             if (this.ClipCells != null)
             {
-                // 1000 acts as the starting minimum, so indexes of 1000 or more are not seen as
-                // smaller.
-                int fromColLeft = 1000;
-                int fromRowUpper = 1000;
-                int toColLeft = 1000;
-                int toRowUpper = 1000;
+                // int.MaxValue acts as the starting minimum, so any index is seen as smaller.
+                int fromColLeft = int.MaxValue;
+                int fromRowUpper = int.MaxValue;
+                int toColLeft = int.MaxValue;
+                int toRowUpper = int.MaxValue;
                 foreach (var item in this.ClipCells)
                 {
                     if (fromColLeft > item.columnIndex)
@@ -555,9 +554,11 @@ namespace WinFormsHelper
                     }
 
                     // A 1x1 bitmap only supplies a Graphics object for measuring.
-                    using (Graphics gfx = Graphics.FromImage(new Bitmap(1, 1)))
+                    using (Bitmap bmp = new Bitmap(1, 1))
+                    using (Graphics gfx = Graphics.FromImage(bmp))
+                    using (Font font = new Font(this.Font.Name, this.Font.Size, this.Font.Style, GraphicsUnit.Point))
                     {
-                        SizeF size = gfx.MeasureString(txt, new Font(this.Font.Name, this.Font.Size, this.Font.Style, GraphicsUnit.Point));
+                        SizeF size = gfx.MeasureString(txt, font);
                         int width = Convert.ToInt32(size.Width); //width is the width of the string
 
                         return width;
@@ -600,7 +601,7 @@ namespace WinFormsHelper
                     int newWidth = textWidth;
                     // Example: grid width 800, columns to the left 500, row headers 40 and text
                     // 400 gives 800-500-40-20 = 240.
-                    if (this.Width - stopCountValue < textWidth)
+                    if (this.Width - stopCountValue - this.RowHeadersWidth - 20 < textWidth)
                     {
                         newWidth = this.Width - stopCountValue - this.RowHeadersWidth - 20;
                     }
@@ -868,7 +869,8 @@ namespace WinFormsHelper
                     return false;
                 }
             }
-            if ((CheckCells(CurrentCell.RowIndex, CurrentCell.ColumnIndex)) && SelectedCells.Count <= 1)
+            // With no current cell, such as in an empty grid, there is nowhere to paste.
+            if (CurrentCell == null || ((CheckCells(CurrentCell.RowIndex, CurrentCell.ColumnIndex)) && SelectedCells.Count <= 1))
             {
                 return false;
             }

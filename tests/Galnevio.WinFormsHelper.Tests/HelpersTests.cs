@@ -49,6 +49,17 @@ namespace Galnevio.WinFormsHelper.Tests
                     Ui.Call(box, typeof(Control), "OnKeyUp", new KeyEventArgs(Keys.D5));
                     Assert.Equal(typed[2], box.Text);
                 }
+
+                TextBoxDecimalPlacesBlocker threePlaces = new TextBoxDecimalPlacesBlocker { DecimalPlace = 3 };
+                TextBox longer = new TextBox();
+                threePlaces.AddHandler(longer);
+                foreach (string[] typed in new[] { new[] { "12,3456", "7", "12,345" }, new[] { "1,523", "3", "1,523" } })
+                {
+                    longer.Text = typed[0];
+                    longer.SelectionStart = int.Parse(typed[1]);
+                    Ui.Call(longer, typeof(Control), "OnKeyUp", new KeyEventArgs(Keys.D5));
+                    Assert.Equal(typed[2], longer.Text);
+                }
             }
         }
 

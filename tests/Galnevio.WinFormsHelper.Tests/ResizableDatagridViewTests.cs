@@ -76,6 +76,14 @@ namespace Galnevio.WinFormsHelper.Tests
                 Select(0, 0);
                 Press(Keys.V);
                 Assert.Equal("a0", Value(0, 0));
+
+                // Offsets hold past row 1000.
+                source.DataSource = Enumerable.Range(0, 1003).Select(i => new Row { A = "a" + i }).ToList();
+                Select(0, 1001);
+                Press(Keys.C);
+                Select(1, 1002);
+                Press(Keys.V);
+                Assert.Equal("a1001", Value(1, 1002));
             }
         }
 
@@ -105,6 +113,13 @@ namespace Galnevio.WinFormsHelper.Tests
                 boxes = Ui.AnswerBoxes(() => Press(Keys.V));
                 Assert.Contains("Obszar kopiowania wykracza poza rozmiar tabeli", Assert.Single(boxes));
                 Assert.Equal("c3", Value(2, 3));
+
+                // An empty grid has no current cell: the menu offers no paste and Ctrl+V does nothing.
+                source.DataSource = new List<Row>();
+                Assert.Null(grid.CurrentCell);
+                grid.ShowMenu(5, 5);
+                Assert.False(MenuItem("miPaste").Enabled);
+                Press(Keys.V);
             }
         }
 

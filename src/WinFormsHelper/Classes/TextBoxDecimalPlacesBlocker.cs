@@ -17,7 +17,7 @@ namespace WinFormsHelper.Classes
         /// <summary>
         /// Количество знаков после запятой на которые надо ограничивать
         /// </summary>
-        private int _decimalPlace;
+        private int _decimalPlace = 2;
         public int DecimalPlace
         {
             get { return _decimalPlace; }
@@ -69,9 +69,9 @@ namespace WinFormsHelper.Classes
                 
                 EventHandlerList list = (EventHandlerList)PropInfo.GetValue(control, null);
 
-                // Removes every KeyUp handler stored under that key, including ones attached by
-                // other code, not just this class's own.
-                list.RemoveHandler(obj2, list[obj2]);
+                // Removes only this class's own KeyUp handler stored under that key; handlers
+                // attached by other code stay.
+                list.RemoveHandler(obj2, new KeyEventHandler(txtBox_KeyUp));
             }
             catch
             {
@@ -114,22 +114,22 @@ namespace WinFormsHelper.Classes
                         // caret position is derived from it.
                         int tempPos = box.SelectionStart;
 
-                        // если число в строке уже больше чем 2 знака после запятой
-                        if ((box.Text.Length >= (index + 4)) && (box.SelectionStart > index + 3))
+                        // если число в строке уже больше чем DecimalPlace знаков после запятой
+                        if ((box.Text.Length >= (index + DecimalPlace + 2)) && (box.SelectionStart > index + DecimalPlace + 1))
                         {
-                            // отрезаем все после запятой + 2 знаков
-                            string tempStr = box.Text.Substring(0, box.Text.IndexOf(symmbol) + 3);
-                            // This keeps two fraction digits. For example, "12,345" with the caret
-                            // at 6 becomes "12,34".
+                            // отрезаем все после запятой + DecimalPlace знаков
+                            string tempStr = box.Text.Substring(0, box.Text.IndexOf(symmbol) + DecimalPlace + 1);
+                            // This keeps DecimalPlace fraction digits. For example, with two,
+                            // "12,345" with the caret at 6 becomes "12,34".
                             box.Text = tempStr;
 
                             box.SelectionStart = tempStr.Length;
                             e.Handled = true;
                         }
-                        // если курсор после запятой (то есть после подстановки впереди цифры мы выходим за границы 2 знаков)
+                        // если курсор после запятой (то есть после подстановки впереди цифры мы выходим за границы DecimalPlace знаков)
                         // убираем крайнюю цифру, чтобы число втолкнулось с предпоследний цифры после запятой
                         else if ((box.SelectionStart >= (index + 1)) && (box.SelectionStart < box.Text.Length) && (!e.Handled) &&
-                            (((box.Text.Length) - (index + 1)) != 2))
+                            (((box.Text.Length) - (index + 1)) != DecimalPlace))
                         {
                             // убираем крайний знак
                             string tempStr = box.Text.Remove(box.SelectionStart - 1, 1);
