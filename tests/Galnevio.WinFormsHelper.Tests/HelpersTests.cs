@@ -38,27 +38,19 @@ namespace Galnevio.WinFormsHelper.Tests
         [Fact]
         public void DecimalBlockerKeepsTwoDecimalPlacesWhileTyping()
         {
-            TextBox box = new TextBox();
+            TextBox box = new TextBox(), threePlaces = new TextBox();
             new TextBoxDecimalPlacesBlocker().AddHandler(box);
-            using (Ui.Show(box))
+            new TextBoxDecimalPlacesBlocker { DecimalPlace = 3 }.AddHandler(threePlaces);
+            using (Ui.Show(box, threePlaces))
             {
-                foreach (string[] typed in new[] { new[] { "12,345", "6", "12,34" }, new[] { "12.345", "6", "12.34" }, new[] { "1,523", "3", "1,23" }, new[] { "1,5", "3", "1,5" } })
+                foreach (Tuple<TextBox, string, int, string> typed in new[] {
+                    Tuple.Create(box, "12,345", 6, "12,34"), Tuple.Create(box, "12.345", 6, "12.34"), Tuple.Create(box, "1,523", 3, "1,23"), Tuple.Create(box, "1,5", 3, "1,5"),
+                    Tuple.Create(threePlaces, "12,3456", 7, "12,345"), Tuple.Create(threePlaces, "1,523", 3, "1,523") })
                 {
-                    box.Text = typed[0];
-                    box.SelectionStart = int.Parse(typed[1]);
-                    Ui.Call(box, typeof(Control), "OnKeyUp", new KeyEventArgs(Keys.D5));
-                    Assert.Equal(typed[2], box.Text);
-                }
-
-                TextBoxDecimalPlacesBlocker threePlaces = new TextBoxDecimalPlacesBlocker { DecimalPlace = 3 };
-                TextBox longer = new TextBox();
-                threePlaces.AddHandler(longer);
-                foreach (string[] typed in new[] { new[] { "12,3456", "7", "12,345" }, new[] { "1,523", "3", "1,523" } })
-                {
-                    longer.Text = typed[0];
-                    longer.SelectionStart = int.Parse(typed[1]);
-                    Ui.Call(longer, typeof(Control), "OnKeyUp", new KeyEventArgs(Keys.D5));
-                    Assert.Equal(typed[2], longer.Text);
+                    typed.Item1.Text = typed.Item2;
+                    typed.Item1.SelectionStart = typed.Item3;
+                    Ui.Call(typed.Item1, typeof(Control), "OnKeyUp", new KeyEventArgs(Keys.D5));
+                    Assert.Equal(typed.Item4, typed.Item1.Text);
                 }
             }
         }
