@@ -40,6 +40,10 @@ namespace Galnevio.WinFormsHelper.Tests
                 ctl.Value = new DateTime(2022, 1, 2);
                 Assert.True(dgv.EndEdit());
                 Assert.Equal(new DateTime(2022, 1, 2), table.Rows[1]["DATE"]);
+
+                // Clearing a stored date puts the database null back.
+                dgv.Rows[0].Cells[0].Value = DBNull.Value;
+                Assert.Equal(DBNull.Value, table.Rows[0]["DATE"]);
             }
 
             // An unbound cell may hold its date as yyyy-MM-dd text; a DateTime (what .NET's grid

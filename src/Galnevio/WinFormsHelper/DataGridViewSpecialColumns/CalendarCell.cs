@@ -77,8 +77,8 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
         protected override bool SetValue(int rowIndex, object value)
         {
             // When both the old and new values exist, Utils.ConcatDateTime combines the new date
-            // with the old value before storing; a null on either side (or an empty DBNull old value) is stored as given.
-            if (this.Value != null && !Convert.IsDBNull(this.Value) && value != null)
+            // with the old value before storing; a null or an empty DBNull on either side is stored as given.
+            if (this.Value != null && !Convert.IsDBNull(this.Value) && value != null && !Convert.IsDBNull(value))
             {
                 /**********KONWERSJE DATY*********/
 
