@@ -647,7 +647,7 @@ namespace Galnevio.WinFormsHelper.Classes
                             al.Sort(new GridUtils.IfLineSort(currDataPropertyName, sortValue, ref sortAscending));
                             // The list is sorted in place; assigning it back to the BindingSource
                             // makes the grid rebind and show the new order.
-                            bs.DataSource = (ArrayList)al;
+                            bs.DataSource = al;
 
                         }
 
@@ -725,10 +725,7 @@ namespace Galnevio.WinFormsHelper.Classes
             if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
             {
                 DataGridView dgvSource = sender as DataGridView;
-                DataGridView dgvDestin = (sender as DataGridView).Tag as DataGridView;
-
-                Control hListBar = dgvDestin.Controls[0];
-                Control hListBarSource = (sender as DataGridView).Controls[0];
+                DataGridView dgvDestin = dgvSource.Tag as DataGridView;
 
                 makeSameWidth(ref dgvSource, ref dgvDestin);
                 dgvDestin.HorizontalScrollingOffset = e.NewValue;
@@ -748,7 +745,7 @@ namespace Galnevio.WinFormsHelper.Classes
         private static void sourceGrid_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)
         {
             DataGridView dgvSource = sender as DataGridView;
-            DataGridView dgvDestin = (sender as DataGridView).Tag as DataGridView;
+            DataGridView dgvDestin = dgvSource.Tag as DataGridView;
             dgvDestin.Columns[e.Column.Name].Width = e.Column.Width;
             makeSameWidth(ref dgvSource, ref dgvDestin);
         }
@@ -756,7 +753,7 @@ namespace Galnevio.WinFormsHelper.Classes
         private static void sourceGrid_ClientSizeChanged(object sender, EventArgs e)
         {
             DataGridView dgvSource = sender as DataGridView;
-            DataGridView dgvDestin = (sender as DataGridView).Tag as DataGridView;
+            DataGridView dgvDestin = dgvSource.Tag as DataGridView;
             if (dgvDestin != null)
             {
                 // Errors are swallowed so a column missing from the filter grid does not stop the
@@ -780,7 +777,6 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 int maxDispIndex = -1;
                 string maxDispName = "";
-                int totalWidith = 0;
 
                 foreach (DataGridViewColumn column in dgvSource.Columns)
                 {
@@ -794,7 +790,6 @@ namespace Galnevio.WinFormsHelper.Classes
                         }
                         dgvDestin.Columns[column.Name].Width = column.Width;
                         dgvDestin.Columns[column.Name].Resizable = DataGridViewTriState.False;
-                        totalWidith += column.Width;
                     }
                     catch { }
                 }
@@ -840,17 +835,17 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 // The filter reads only the first row, which is the single row makeFilterGrid
                 // adds.
-                foreach (DataGridViewCell zelli in dgvFXBD.Rows[0].Cells)
+                foreach (DataGridViewCell cell in dgvFXBD.Rows[0].Cells)
                 {
-                    if (zelli.Value != null)
+                    if (cell.Value != null)
                     {
 
-                        if (zelli.Value.GetType() == typeof(string))
+                        if (cell.Value.GetType() == typeof(string))
                         {
-                            string strValue = Convert.ToString(zelli.Value);
+                            string strValue = Convert.ToString(cell.Value);
                             if (strValue.Length > 0)
                             {
-                                if (zelli.GetType() == typeof(DateRangeCell))
+                                if (cell.GetType() == typeof(DateRangeCell))
                                 {
                                     if (strValue.Trim().Length > 0)
                                     {
@@ -861,55 +856,55 @@ namespace Galnevio.WinFormsHelper.Classes
                                         string[] arrVal = strValue.Split('>');
                                         if (arrVal.Length > 1)
                                         {
-                                            filter += "AND " + zelli.OwningColumn.DataPropertyName + " >= '" + arrVal[0].Replace("'", "''") + "' ";
-                                            filter += "AND " + zelli.OwningColumn.DataPropertyName + " < DATEADD(dd,1,'" + arrVal[1].Replace("'", "''") + "') ";
+                                            filter += "AND " + cell.OwningColumn.DataPropertyName + " >= '" + arrVal[0].Replace("'", "''") + "' ";
+                                            filter += "AND " + cell.OwningColumn.DataPropertyName + " < DATEADD(dd,1,'" + arrVal[1].Replace("'", "''") + "') ";
                                         }
                                     }
                                 }
                                 else
-                                    filter += "AND " + zelli.OwningColumn.DataPropertyName + " LIKE '" + strValue.Replace("'", "''") + "%' ";
+                                    filter += "AND " + cell.OwningColumn.DataPropertyName + " LIKE '" + strValue.Replace("'", "''") + "%' ";
                             }
                         }
-                        if (zelli.Value.GetType() == typeof(DateTime) && Convert.ToString(zelli.Value).Length > 0)
+                        if (cell.Value.GetType() == typeof(DateTime) && Convert.ToString(cell.Value).Length > 0)
                         {
-                            DateTime dtValue = (DateTime)zelli.Value;
-                            if (zelli.GetType() == typeof(CalendarCell))
+                            DateTime dtValue = (DateTime)cell.Value;
+                            if (cell.GetType() == typeof(CalendarCell))
                             {
                                 // A single date is matched by year, month and day parts, so any
                                 // time on that day matches.
-                                filter += "AND YEAR(" + zelli.OwningColumn.DataPropertyName + ") = " + dtValue.Year.ToString() + " ";
-                                filter += "AND MONTH(" + zelli.OwningColumn.DataPropertyName + ") = " + dtValue.Month.ToString() + " ";
-                                filter += "AND DAY(" + zelli.OwningColumn.DataPropertyName + ") = " + dtValue.Day.ToString() + " ";
+                                filter += "AND YEAR(" + cell.OwningColumn.DataPropertyName + ") = " + dtValue.Year.ToString() + " ";
+                                filter += "AND MONTH(" + cell.OwningColumn.DataPropertyName + ") = " + dtValue.Month.ToString() + " ";
+                                filter += "AND DAY(" + cell.OwningColumn.DataPropertyName + ") = " + dtValue.Day.ToString() + " ";
                             }
-                            else if (zelli.GetType() == typeof(TimeCell))
+                            else if (cell.GetType() == typeof(TimeCell))
                             {
-                                filter += "AND DATEPART(HH, " + zelli.OwningColumn.DataPropertyName + ") = " + dtValue.Hour.ToString() + " ";
-                                filter += "AND DATEPART(n, " + zelli.OwningColumn.DataPropertyName + ") = " + dtValue.Minute.ToString() + " ";
+                                filter += "AND DATEPART(HH, " + cell.OwningColumn.DataPropertyName + ") = " + dtValue.Hour.ToString() + " ";
+                                filter += "AND DATEPART(n, " + cell.OwningColumn.DataPropertyName + ") = " + dtValue.Minute.ToString() + " ";
                             }
 
                         }
-                        if (zelli.Value.GetType() == typeof(System.Int32))
+                        if (cell.Value.GetType() == typeof(System.Int32))
                         {
-                            string strValue = Convert.ToString(zelli.Value).Replace("'", "''");
+                            string strValue = Convert.ToString(cell.Value).Replace("'", "''");
                             if (NULLasEVERY)
-                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + "," + strValue + ") = " + strValue + " ";
+                                filter += "AND ISNULL(" + cell.OwningColumn.DataPropertyName + "," + strValue + ") = " + strValue + " ";
                             else
-                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = " + strValue + " ";
+                                filter += "AND " + cell.OwningColumn.DataPropertyName + " = " + strValue + " ";
                         }
-                        if (zelli.Value.GetType() == typeof(System.Boolean))
+                        if (cell.Value.GetType() == typeof(System.Boolean))
                         {
-                            if ((bool)zelli.Value == true)
-                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = 1 ";
-                            if ((bool)zelli.Value == false)
-                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + ",0) = 0 ";
+                            if ((bool)cell.Value == true)
+                                filter += "AND " + cell.OwningColumn.DataPropertyName + " = 1 ";
+                            if ((bool)cell.Value == false)
+                                filter += "AND ISNULL(" + cell.OwningColumn.DataPropertyName + ",0) = 0 ";
 
                         }
-                        if (zelli.Value.GetType() == typeof(CheckState))
+                        if (cell.Value.GetType() == typeof(CheckState))
                         {
-                            if ((CheckState)zelli.Value == CheckState.Checked)
-                                filter += "AND " + zelli.OwningColumn.DataPropertyName + " = 1 ";
-                            if ((CheckState)zelli.Value == CheckState.Unchecked)
-                                filter += "AND ISNULL(" + zelli.OwningColumn.DataPropertyName + ",0) = 0 ";
+                            if ((CheckState)cell.Value == CheckState.Checked)
+                                filter += "AND " + cell.OwningColumn.DataPropertyName + " = 1 ";
+                            if ((CheckState)cell.Value == CheckState.Unchecked)
+                                filter += "AND ISNULL(" + cell.OwningColumn.DataPropertyName + ",0) = 0 ";
 
                         }
 
