@@ -164,16 +164,13 @@ namespace AdvancedDataGridView
             visible.Width = Math.Min(visible.Right, visibleX) - visible.X;
             visible.Height = Math.Min(visible.Bottom, visibleY) - visible.Y;
 
-            visible.Width = Math.Min(visible.Right, visibleX) - visible.X;
-            visible.Height = Math.Min(visible.Bottom, visibleY) - visible.Y;
-
             return visible;
         }
 
         private Rectangle getContentVisibleRectangle(Rectangle cellBounds)
         {
-            DataGridViewDGVColumn owCol = ((Object)this.OwningColumn) as DataGridViewDGVColumn;
-            TreeGridCell owCell = (TreeGridCell)((Object)this.OwningRow.Cells[0]);
+            DataGridViewDGVColumn owCol = this.OwningColumn as DataGridViewDGVColumn;
+            TreeGridCell owCell = (TreeGridCell)this.OwningRow.Cells[0];
 
             Rectangle visible = getVisibleRectangle(cellBounds);
             Rectangle hvisible = new Rectangle(visible.Location, visible.Size);
@@ -203,9 +200,9 @@ namespace AdvancedDataGridView
                                         DataGridViewAdvancedBorderStyle advancedBorderStyle,
                                         DataGridViewPaintParts paintParts)
         {
-            TreeGridView aa = this.DataGridView as TreeGridView;
+            TreeGridView treeGridView = this.DataGridView as TreeGridView;
             // Nothing is drawn until the owning TreeGridView reports that it is initialized.
-            if(aa.initialized == false)
+            if(treeGridView.initialized == false)
                 return;
 
             Rectangle visible = getContentVisibleRectangle(cellBounds);
@@ -266,12 +263,12 @@ namespace AdvancedDataGridView
                 Rectangle visible = new Rectangle(_bounds.Location, _bounds.Size);
 
                 #region 精准定位
-                Point _location = new Point(visible.Location.X,
+                Point location = new Point(visible.Location.X,
                                             visible.Location.Y);
-                _location.X += widthX;
-                _location.Y += heiY;
+                location.X += widthX;
+                location.Y += heiY;
 
-                _dgv.Location = _location;
+                _dgv.Location = location;
                 _dgv.Size = visible.Size;
                 _dgv.Visible = show;
                 if (show)
@@ -307,11 +304,10 @@ namespace AdvancedDataGridView
                     this._dgv.ContextMenuStrip.Show(Control.MousePosition);
                 }
 
-                TreeGridCell hdCell = (TreeGridCell)((Object)this.OwningRow.Cells[0]);
+                TreeGridCell hdCell = (TreeGridCell)this.OwningRow.Cells[0];
                 if(hdCell.Level == 1)
                 {
                     DataGridViewDGVColumn ownedCol = this.OwningColumn as DataGridViewDGVColumn;
-                    Type dgvType = ownedCol.HeadTemplateGridView.GetType();
                     // Plain mouse handlers get coordinates relative to the outer cell. Cell
                     // handlers get child-grid client coordinates from pt2.
                     MouseEventArgs mEventArg = new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
@@ -325,18 +321,17 @@ namespace AdvancedDataGridView
                     }
                     if (ownedCol.htHeadEvents.ContainsKey("CellMouseDown") == true)
                     {
-                        DataGridViewCellMouseEventHandler cmEventHander
+                        DataGridViewCellMouseEventHandler cmEventHandler
                             = ownedCol.htHeadEvents["CellMouseDown"] as DataGridViewCellMouseEventHandler;
                         DataGridViewCellMouseEventArgs cmEventHArg =
                             new DataGridViewCellMouseEventArgs(cell.ColumnIndex, cell.RowIndex, pt2.X, pt2.Y, mEventArg);
-                        cmEventHander(_dgv, cmEventHArg);
+                        cmEventHandler(_dgv, cmEventHArg);
                     }
                 }
 
                 if(hdCell.Level == 2)
                 {
                     DataGridViewDGVColumn ownedCol = this.OwningColumn as DataGridViewDGVColumn;
-                    Type dgvType = ownedCol.LineTemplateGridView.GetType();
                     MouseEventArgs mEventArg = new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
 
                     if (ownedCol.htLineEvents.ContainsKey("MouseDown") == true)
@@ -347,11 +342,11 @@ namespace AdvancedDataGridView
                     }
                     if (ownedCol.htLineEvents.ContainsKey("CellMouseDown") == true)
                     {
-                        DataGridViewCellMouseEventHandler cmEventHander
+                        DataGridViewCellMouseEventHandler cmEventHandler
                             = ownedCol.htLineEvents["CellMouseDown"] as DataGridViewCellMouseEventHandler;
                         DataGridViewCellMouseEventArgs cmEventHArg =
                             new DataGridViewCellMouseEventArgs(cell.ColumnIndex, cell.RowIndex, pt2.X, pt2.Y, mEventArg);
-                        cmEventHander(_dgv, cmEventHArg);
+                        cmEventHandler(_dgv, cmEventHArg);
                     }
                 }
             }
@@ -362,7 +357,7 @@ namespace AdvancedDataGridView
             if (_dgv != null)
             {
                 Rectangle visible = DataGridView.GetCellDisplayRectangle(this.ColumnIndex, this.RowIndex, true);
-                TreeGridCell hCell = (TreeGridCell)((Object)this.OwningRow.Cells[0]);
+                TreeGridCell hCell = (TreeGridCell)this.OwningRow.Cells[0];
 
                 _dgv.BorderStyle = BorderStyle.None;
 
@@ -423,8 +418,7 @@ namespace AdvancedDataGridView
             //鼠标需要处于真正离开的状态
             //不止是CellSpace
 
-            Point mp = new Point();
-            mp = Control.MousePosition;
+            Point mp = Control.MousePosition;
 
             Rectangle cellR = this.DataGridView.GetCellDisplayRectangle(this.ColumnIndex, this.RowIndex, true);
             Point dgvP = this.DataGridView.PointToScreen(new Point(0, 0));

@@ -80,13 +80,13 @@ namespace AdvancedDataGridView
             DataGridView _dgv = new DataGridView();
             
             (_dgv as ISupportInitialize).BeginInit();
-            (anchorElement as Control).SuspendLayout();
+            anchorElement.SuspendLayout();
 
             _dgv.Location = new Point(0, 0);
             _dgv.Size = new Size(0, 0);
             anchorElement.Controls.Add(_dgv);
             (_dgv as ISupportInitialize).EndInit();
-            (anchorElement as Control).ResumeLayout(false);
+            anchorElement.ResumeLayout(false);
             _dgv.BringToFront();
             _dgv.Tag = Tag;
             
@@ -100,10 +100,10 @@ namespace AdvancedDataGridView
         public static void removeNewCellGrid(DataGridView dgv, Control anchorElement)
         {
             (dgv as ISupportInitialize).BeginInit();
-            (anchorElement as Control).SuspendLayout();
+            anchorElement.SuspendLayout();
             anchorElement.Controls.Remove(dgv);
             (dgv as ISupportInitialize).EndInit();
-            (anchorElement as Control).ResumeLayout(false);
+            anchorElement.ResumeLayout(false);
         }
 
         public DataGridViewDGVColumn()
@@ -282,7 +282,7 @@ namespace AdvancedDataGridView
                 _dgv.Columns.Clear();
                 foreach (DataGridViewColumn _c in LineTemplateGridView.Columns)
                 {
-                    DataGridViewColumn _newC = (_c as ICloneable).Clone() as DataGridViewColumn;
+                    DataGridViewColumn _newC = _c.Clone() as DataGridViewColumn;
                     _newC.DisplayIndex = _c.DisplayIndex;
                     _dgv.Columns.Add(_newC);
                 }
@@ -403,7 +403,6 @@ namespace AdvancedDataGridView
         private void _dgv_SelectionChanged(object sender, EventArgs e)
         {
             DataGridView _dgv = sender as DataGridView;
-            int _level = (_dgv.Tag as RowDescription).level;
             int _idx = getVisibleRowIndexByAllRowsIndex((_dgv.Tag as RowDescription).rowIndex);
 
             if (_dgv.SelectedCells.Count > 0 && this.DataGridView != null)
@@ -451,7 +450,7 @@ namespace AdvancedDataGridView
             // it keep the user's column order.
             if (_level == 1 && _idx == 0)
             {
-                DataGridView _headDgv = this.HeadTemplateGridView as DataGridView;
+                DataGridView _headDgv = this.HeadTemplateGridView;
                 if (_headDgv != null)
                 {
                     _headDgv.Columns[e.Column.Name].DisplayIndex = e.Column.DisplayIndex;
@@ -460,7 +459,7 @@ namespace AdvancedDataGridView
             }
             else if (_level == 2 && _idx == 1)
             {
-                DataGridView _lineDgv = this.LineTemplateGridView as DataGridView;
+                DataGridView _lineDgv = this.LineTemplateGridView;
                 if (_lineDgv != null)
                 {
                     _lineDgv.Columns[e.Column.Name].DisplayIndex = e.Column.DisplayIndex;
@@ -514,7 +513,7 @@ namespace AdvancedDataGridView
                 // Actualize template in head dgv
                 if (_level == 1 && _idx == 0)
                 {
-                    DataGridView _headDgv = this.HeadTemplateGridView as DataGridView;
+                    DataGridView _headDgv = this.HeadTemplateGridView;
                     if (_headDgv != null)
                     {
                         _headDgv.Columns[e.Column.Name].Width = e.Column.Width;
@@ -524,7 +523,7 @@ namespace AdvancedDataGridView
                     // Actualize template in line dgv
                 else if (_level == 2 && _idx == 1)
                 {
-                    DataGridView _lineDgv = this.LineTemplateGridView as DataGridView;
+                    DataGridView _lineDgv = this.LineTemplateGridView;
                     if (_lineDgv != null)
                     {
                         _lineDgv.Columns[e.Column.Name].Width = e.Column.Width;
@@ -549,7 +548,6 @@ namespace AdvancedDataGridView
         private void _dgv_VisibleChanged(object sender, EventArgs e)
         {
             DataGridView _dgv = sender as DataGridView;
-            int _level = (_dgv.Tag as RowDescription).level;
             int _idx = getVisibleRowIndexByAllRowsIndex((_dgv.Tag as RowDescription).rowIndex);
 
             if (_idx >= 0 && !_dgv.Visible)
