@@ -59,19 +59,19 @@ namespace WinFormsHelper.Classes
                 // Reads the private static key under which Control stores its KeyUp handlers. The
                 // whole lookup depends on that non-public field, and any failure is silently
                 // swallowed.
-                FieldInfo evMyClick = typeof(System.Windows.Forms.Control).GetField("EventKeyUp",
+                FieldInfo eventKeyUpField = typeof(System.Windows.Forms.Control).GetField("EventKeyUp",
                                       BindingFlags.Static | BindingFlags.NonPublic);
 
-                object obj2 = evMyClick.GetValue(control);
+                object eventKeyUp = eventKeyUpField.GetValue(control);
 
-                PropertyInfo PropInfo = control.GetType().GetProperty("Events",
+                PropertyInfo eventsProperty = control.GetType().GetProperty("Events",
                                                                      BindingFlags.NonPublic | BindingFlags.Instance);
                 
-                EventHandlerList list = (EventHandlerList)PropInfo.GetValue(control, null);
+                EventHandlerList list = (EventHandlerList)eventsProperty.GetValue(control, null);
 
                 // Removes only this class's own KeyUp handler stored under that key; handlers
                 // attached by other code stay.
-                list.RemoveHandler(obj2, new KeyEventHandler(txtBox_KeyUp));
+                list.RemoveHandler(eventKeyUp, new KeyEventHandler(txtBox_KeyUp));
             }
             catch
             {
@@ -87,7 +87,7 @@ namespace WinFormsHelper.Classes
             // The sender must be a TextBox. This cast is outside the try block.
             TextBox box = (TextBox)sender;
 
-            string symmbol = ",";
+            string symbol = ",";
 
             int index = box.Text.IndexOf(",");
 
@@ -95,7 +95,7 @@ namespace WinFormsHelper.Classes
             if (index == -1)
             {
                 index = box.Text.IndexOf(".");
-                symmbol = ".";
+                symbol = ".";
             }
 
             try
@@ -118,7 +118,7 @@ namespace WinFormsHelper.Classes
                         if ((box.Text.Length >= (index + DecimalPlace + 2)) && (box.SelectionStart > index + DecimalPlace + 1))
                         {
                             // отрезаем все после запятой + DecimalPlace знаков
-                            string tempStr = box.Text.Substring(0, box.Text.IndexOf(symmbol) + DecimalPlace + 1);
+                            string tempStr = box.Text.Substring(0, box.Text.IndexOf(symbol) + DecimalPlace + 1);
                             // This keeps DecimalPlace fraction digits. For example, with two,
                             // "12,345" with the caret at 6 becomes "12,34".
                             box.Text = tempStr;

@@ -441,35 +441,35 @@ namespace Galnevio.WinFormsHelper.Classes
                 IList ls = pi.GetIndexParameters().Length == 0 ? pi.GetValue(obj, null) as IList : null;
                 if (ls != null)
                 {
-                    foreach (object obi in ls)
+                    foreach (object item in ls)
                     {
-                        NormalizeStrings(obi);
+                        NormalizeStrings(item);
                     }
                 }
             }
 
-            foreach (FieldInfo pi in obj.GetType().GetFields())
+            foreach (FieldInfo fi in obj.GetType().GetFields())
             {
-                if (pi.FieldType == typeof(string))
+                if (fi.FieldType == typeof(string))
                 {
                     try
                     {
-                        string str = pi.GetValue(obj) as string;
+                        string str = fi.GetValue(obj) as string;
                         if (str != null)
                         {
-                            pi.SetValue(obj, str.Replace("\n", "\r\n"));
+                            fi.SetValue(obj, str.Replace("\n", "\r\n"));
                         }
                     }
                     catch
                     {
                     }
                 }
-                IList ls = pi.GetValue(obj) as IList;
+                IList ls = fi.GetValue(obj) as IList;
                 if (ls != null)
                 {
-                    foreach (object obi in ls)
+                    foreach (object item in ls)
                     {
-                        NormalizeStrings(obi);
+                        NormalizeStrings(item);
                     }
                 }
             }
@@ -503,33 +503,33 @@ namespace Galnevio.WinFormsHelper.Classes
                 IList ls = pi.GetIndexParameters().Length == 0 ? pi.GetValue(obj, null) as IList : null;
                 if (ls != null)
                 {
-                    foreach (object obi in ls)
+                    foreach (object item in ls)
                     {
-                        NormalizeStrings(obi, oldVal, newVal);
+                        NormalizeStrings(item, oldVal, newVal);
                     }
                 }
             }
 
-            foreach (FieldInfo pi in obj.GetType().GetFields())
+            foreach (FieldInfo fi in obj.GetType().GetFields())
             {
-                if (pi.FieldType == typeof(string))
+                if (fi.FieldType == typeof(string))
                 {
                     try
                     {
-                        string str = pi.GetValue(obj) as string;
+                        string str = fi.GetValue(obj) as string;
                         if (str != null)
                         {
-                            pi.SetValue(obj, str.Replace(oldVal, newVal));
+                            fi.SetValue(obj, str.Replace(oldVal, newVal));
                         }
                     }
                     catch { }
                 }
-                IList ls = pi.GetValue(obj) as IList;
+                IList ls = fi.GetValue(obj) as IList;
                 if (ls != null)
                 {
-                    foreach (object obi in ls)
+                    foreach (object item in ls)
                     {
-                        NormalizeStrings(obi, oldVal, newVal);
+                        NormalizeStrings(item, oldVal, newVal);
                     }
                 }
             }
