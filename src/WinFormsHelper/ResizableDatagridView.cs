@@ -252,10 +252,6 @@ namespace WinFormsHelper
                 GetDiffrenceColumn();
                 if (CheckNumber())
                 {
-                    // These two locals are never read; CheckNumber and the offsets use CurrentCell
-                    // and the selection themselves.
-                    int startingColumn = this.CurrentCell.ColumnIndex;
-                    int startingRow = this.CurrentCell.RowIndex;
                     if (RowCopy)
                     {
                         // Clipboard cells come in the order SelectedCells gave them, so one row's

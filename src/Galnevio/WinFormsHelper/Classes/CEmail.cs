@@ -29,7 +29,7 @@ namespace Galnevio.WinFormsHelper.Classes
             {
                 NetworkCredential oCredentials = new NetworkCredential(username, password );
                 // With no credentials set, the client connects without logging in.
-                m_oSmtpClient.Credentials = (ICredentialsByHost)oCredentials;
+                m_oSmtpClient.Credentials = oCredentials;
             }
         }
 

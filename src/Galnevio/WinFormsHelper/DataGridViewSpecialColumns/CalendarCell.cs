@@ -27,8 +27,7 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
             if (this.GetValue(rowIndex) != null && !Convert.IsDBNull(this.GetValue(rowIndex)))
             {
 
-                // This initial value is overwritten by TryParseExact.
-                DateTime temp = DateTime.Now ;
+                DateTime temp;
                 String date = this.GetValue(rowIndex).ToString() ;
                 // Stored values that are not yyyy-MM-dd strings are assumed to be DateTime values
                 // and cast directly.
@@ -82,8 +81,8 @@ namespace Galnevio.WinFormsHelper.DataGridViewSpecialColumns
             {
                 /**********KONWERSJE DATY*********/
 
-                DateTime temp = DateTime.Now;
-                DateTime temp1 = DateTime.Now;
+                DateTime temp;
+                DateTime temp1;
                 // A yyyy-MM-dd string as the old value means a new string value is parsed with the
                 // same format, while a DateTime from the picker is taken as is; otherwise both are
                 // cast to DateTime.
