@@ -308,6 +308,7 @@ namespace AdvancedDataGridView
                 if(hdCell.Level == 1)
                 {
                     DataGridViewDGVColumn ownedCol = this.OwningColumn as DataGridViewDGVColumn;
+                    Type dgvType = ownedCol.HeadTemplateGridView.GetType();
                     // Plain mouse handlers get coordinates relative to the outer cell. Cell
                     // handlers get child-grid client coordinates from pt2.
                     MouseEventArgs mEventArg = new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
@@ -332,6 +333,7 @@ namespace AdvancedDataGridView
                 if(hdCell.Level == 2)
                 {
                     DataGridViewDGVColumn ownedCol = this.OwningColumn as DataGridViewDGVColumn;
+                    Type dgvType = ownedCol.LineTemplateGridView.GetType();
                     MouseEventArgs mEventArg = new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
 
                     if (ownedCol.htLineEvents.ContainsKey("MouseDown") == true)
